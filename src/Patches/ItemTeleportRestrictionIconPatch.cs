@@ -1,0 +1,16 @@
+using HarmonyLib;
+
+namespace TorreMex.UnrestrictedMineralPortals.Patches;
+
+internal static class ItemTeleportRestrictionIconPatch
+{
+    /// <summary>
+    /// This postfix strips the restriction notice from the tooltip text the game already built.
+    /// </summary>
+    internal static void TooltipPostfix(ref string __result)
+    {
+        var text = __result;
+        text = Services.ItemRestrictionUiService.RemoveRestrictionTooltip(text);
+        __result = text;
+    }
+}
