@@ -1,0 +1,3 @@
+namespace TorreMex.UnrestrictedMineralPortals.Commands;
+
+internal enum PlayerNameResolutionStatus { Found, Ambiguous, NotFound }

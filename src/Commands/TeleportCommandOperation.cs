@@ -1,0 +1,3 @@
+namespace TorreMex.UnrestrictedMineralPortals.Commands;
+
+internal enum TeleportCommandOperation { Invalid, Create, Delete, List, Teleport, Player, Help }

@@ -1,0 +1,3 @@
+namespace TorreMex.UnrestrictedMineralPortals.Services;
+
+internal enum MarkerOperationStatus { Success, Duplicate, LimitReached, NotFound, StorageError }

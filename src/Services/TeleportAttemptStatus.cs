@@ -1,0 +1,3 @@
+namespace TorreMex.UnrestrictedMineralPortals.Services;
+
+internal enum TeleportAttemptStatus { Success, PlayerUnavailable, InProgress, Cooldown, Failed }
