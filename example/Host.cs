@@ -61,7 +61,7 @@ public sealed class Host : IDisposable
             case "#world" when words.Length == 2: ZNet.instance!.m_world = new World { m_uid = long.Parse(words[1], CultureInfo.InvariantCulture) }; break;
             case "#portal" or "#inventory" or "#tooltip": break;
             case { } host when host.StartsWith('#'): printed = "unknown host line: " + line; break;
-            default: if (line.Length > 0) _chat.m_input.text = string.Empty; Type(line); ZInput.Press(KeyCode.Return); break;
+            default: Type(line); ZInput.Press(KeyCode.Return); break;
         }
         RunFrames();
         printed ??= words.FirstOrDefault() switch
@@ -96,11 +96,15 @@ public sealed class Host : IDisposable
         for (var frame = 0; frame < FramesPerLine; frame++) MonoBehaviour.RunFrame();
     }
 
+    /// <summary>
+    /// Focuses the chat; a text, when given, takes the place of what the field held.
+    /// </summary>
     private void Type(string text)
     {
         _chat.m_input.ActivateInputField();
-        _chat.m_input.text += text;
-        _chat.m_input.caretPosition = _chat.m_input.text.Length;
+        if (text.Length == 0) return;
+        _chat.m_input.text = text;
+        _chat.m_input.caretPosition = text.Length;
     }
 
     private void Join(string name, Vector3 position, bool far, bool hidden)
