@@ -34,7 +34,7 @@ public sealed class Host : IDisposable
         _inventory.m_inventory.Add(new ItemDrop.ItemData { m_description = "$item_copperore_description", m_teleportable = false, m_weight = 10f });
         _grid = Make("InventoryGrid", default).AddComponent<InventoryGrid>();
         _grid.UpdateInventory(_inventory);
-        _loader = Make("BepInEx_Manager", default);
+        _loader = new GameObject("BepInEx_Manager");
         _loader.AddComponent<Plugin>();
         var language = Array.IndexOf(args, "-language");
         Localization.instance = new Localization(language >= 0 && language + 1 < args.Length ? args[language + 1] : "English");
