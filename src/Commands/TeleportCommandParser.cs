@@ -16,7 +16,7 @@ internal static class TeleportCommandParser
         // "tp" must stand alone or be followed by whitespace, so a word such as "tpx" is not taken
         // as the command.
         return trimmed.Equals("tp", StringComparison.OrdinalIgnoreCase) ||
-               (trimmed.Length > 3 && trimmed.StartsWith("tp", StringComparison.OrdinalIgnoreCase) && char.IsWhiteSpace(trimmed[2]));
+               (trimmed.Length > 2 && trimmed.StartsWith("tp", StringComparison.OrdinalIgnoreCase) && char.IsWhiteSpace(trimmed[2]));
     }
 
     internal static TeleportCommandResult Parse(string? input)
