@@ -24,10 +24,7 @@ public sealed class Host : IDisposable
     {
         ZNet.instance = new ZNet { m_world = new World { m_uid = 1 } };
         Game.instance = new Game { m_playerProfile = new PlayerProfile(1001) };
-        _player = Make("Player", default).AddComponent<Player>();
-        _player.m_name = "Torre";
-        _player.m_zdoid = new ZDOID(1, 1);
-        _player.gameObject.AddComponent<CapsuleCollider>();
+        _player = MakePlayer("Torre", default, new ZDOID(1, 1));
         Player.m_localPlayer = _player;
         ZNet.instance.m_players.Add(new ZNet.PlayerInfo { m_name = _player.m_name, m_characterID = _player.m_zdoid, m_publicPosition = true });
         _chat = Make("Chat", default).AddComponent<Chat>();
@@ -112,11 +109,7 @@ public sealed class Host : IDisposable
         var id = new ZDOID(_nextId, _nextId++);
         _others[name] = new ZNet.PlayerInfo { m_name = name, m_characterID = id, m_publicPosition = !hidden, m_position = position };
         ZNet.instance!.m_players.Add(_others[name]);
-        if (far) return;
-        var player = Make(name, position).AddComponent<Player>();
-        player.m_name = name;
-        player.m_zdoid = id;
-        player.gameObject.AddComponent<CapsuleCollider>();
+        if (!far) MakePlayer(name, position, id);
     }
 
     private void Leave(string name)
@@ -128,6 +121,15 @@ public sealed class Host : IDisposable
             UnityEngine.Object.Destroy(gameObject);
             _objects.Remove(gameObject);
         }
+    }
+
+    private Player MakePlayer(string name, Vector3 position, ZDOID id)
+    {
+        var player = Make(name, position).AddComponent<Player>();
+        player.m_name = name;
+        player.m_zdoid = id;
+        player.gameObject.AddComponent<CapsuleCollider>();
+        return player;
     }
 
     private GameObject Make(string name, Vector3 position)
