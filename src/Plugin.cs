@@ -183,7 +183,7 @@ namespace TorreMex.UnrestrictedMineralPortals
             try
             {
                 tooltipTarget = GameCompatibility.FindTooltipMethod();
-                var postfix = AccessTools.DeclaredMethod(typeof(ItemTeleportRestrictionIconPatch), nameof(ItemTeleportRestrictionIconPatch.TooltipPostfix));
+                var postfix = AccessTools.DeclaredMethod(typeof(ItemTeleportRestrictionTooltipPatch), nameof(ItemTeleportRestrictionTooltipPatch.TooltipPostfix));
                 // A missing tooltip method is a warning, not an error; icon hiding keeps working
                 // without it.
                 if (tooltipTarget is null || postfix is null)

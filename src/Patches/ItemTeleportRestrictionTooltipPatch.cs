@@ -2,7 +2,7 @@ using HarmonyLib;
 
 namespace TorreMex.UnrestrictedMineralPortals.Patches;
 
-internal static class ItemTeleportRestrictionIconPatch
+internal static class ItemTeleportRestrictionTooltipPatch
 {
     /// <summary>
     /// This postfix strips the restriction notice from the tooltip text the game already built.
