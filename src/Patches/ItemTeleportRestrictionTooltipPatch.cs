@@ -9,8 +9,6 @@ internal static class ItemTeleportRestrictionTooltipPatch
     /// </summary>
     internal static void TooltipPostfix(ref string __result)
     {
-        var text = __result;
-        text = Services.ItemRestrictionUiService.RemoveRestrictionTooltip(text);
-        __result = text;
+        __result = Services.ItemRestrictionUiService.RemoveRestrictionTooltip(__result);
     }
 }
