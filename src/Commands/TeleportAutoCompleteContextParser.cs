@@ -34,12 +34,12 @@ namespace TorreMex.UnrestrictedMineralPortals.Commands
             if (StartsOperation(arguments, "list", out afterOperation) || StartsOperation(arguments, "help", out afterOperation)) return None();
             if (StartsOperation(arguments, "player", out afterOperation))
             {
-                int coordinateStart = tokenStart + afterOperation;
-                while (coordinateStart < text.Length && char.IsWhiteSpace(text[coordinateStart])) coordinateStart++;
+                int playerStart = tokenStart + afterOperation;
+                while (playerStart < text.Length && char.IsWhiteSpace(text[playerStart])) playerStart++;
                 // Same layout as delete: the prefix keeps the original spacing, and the query is
                 // everything after it, including inner spaces.
-                string playerPrefix = coordinateStart < text.Length ? text.Substring(0, coordinateStart) : EnsureTrailingSpace(text);
-                return Enabled(TeleportAutoCompleteMode.Player, playerPrefix, coordinateStart < text.Length ? text.Substring(coordinateStart) : string.Empty);
+                string playerPrefix = playerStart < text.Length ? text.Substring(0, playerStart) : EnsureTrailingSpace(text);
+                return Enabled(TeleportAutoCompleteMode.Player, playerPrefix, playerStart < text.Length ? text.Substring(playerStart) : string.Empty);
             }
 
             if (StartsOperation(arguments, "delete", out afterOperation))

@@ -16,7 +16,7 @@ internal sealed class PlayerTeleportService { private readonly ConnectedPlayerSe
  private static bool TrySafeDestination(Player local, Vector3 target, Quaternion rotation, out Vector3 destination) { var right = rotation * Vector3.right; right.y = 0; if (right.sqrMagnitude < .01f) right = Vector3.right; else right.Normalize(); var forward = rotation * Vector3.forward; forward.y = 0; if (forward.sqrMagnitude < .01f) forward = Vector3.forward; else forward.Normalize();
   // Without a capsule collider the defaults are radius 0.45 and height 1.8. The offset is at least
   // 1.75: radius 0.5 gives max(1.75, 1.75) = 1.75, and radius 0.6 gives 2.1.
-  var column = local.GetComponent<CapsuleCollider>(); var radius = column == null ? .45f : Mathf.Max(.3f, column.radius * Mathf.Max(local.transform.lossyScale.x, local.transform.lossyScale.z)); var height = column == null ? 1.8f : Mathf.Max(radius * 2f, column.height * local.transform.lossyScale.y); var offset = Mathf.Max(1.75f, radius * 3.5f);
+  var capsule = local.GetComponent<CapsuleCollider>(); var radius = capsule == null ? .45f : Mathf.Max(.3f, capsule.radius * Mathf.Max(local.transform.lossyScale.x, local.transform.lossyScale.z)); var height = capsule == null ? 1.8f : Mathf.Max(radius * 2f, capsule.height * local.transform.lossyScale.y); var offset = Mathf.Max(1.75f, radius * 3.5f);
   // Tries right, left, behind, then in front of the target, and takes the first free spot. If none
   // is free it returns false.
   foreach (var candidate in new[] { target + right * offset, target - right * offset, target - forward * offset, target + forward * offset }) if (Free(candidate, radius, height, local)) { destination = candidate; return true; } destination = default; return false; }
