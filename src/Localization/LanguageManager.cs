@@ -78,8 +78,7 @@ namespace TorreMex.UnrestrictedMineralPortals.Localization
 
         internal static bool HaveLanguageParity()
         {
-            var left = new HashSet<string>(PortugueseBrazilMessages.Values.Keys);
-            return left.SetEquals(EnglishMessages.Values.Keys);
+            return new HashSet<string>(PortugueseBrazilMessages.Values.Keys).SetEquals(EnglishMessages.Values.Keys);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace TorreMex.UnrestrictedMineralPortals.Services
     internal static class ItemRestrictionUiService
     {
         internal const string TooltipLocalizationKey = "$item_noteleport";
-        private const string TooltipMarkup = "<color=orange>$item_noteleport</color>";
+        private const string TooltipMarkup = "<color=orange>" + TooltipLocalizationKey + "</color>";
         private static readonly FieldInfo? ElementsField = GameCompatibility.FindInventoryElementsField();
         private static readonly FieldInfo? NoTeleportField = GameCompatibility.FindRestrictionIconField();
         private static float _nextRefresh;
